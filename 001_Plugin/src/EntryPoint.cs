@@ -114,7 +114,7 @@ namespace Plugin
                 .Enrich.WithProperty("ReleaseType", "dev")
                 .WriteTo.Sentry(item =>
                 {
-                    item.Dsn = "<SENTRY_DSN>";
+                    item.Dsn = Consts.SentryDsn;
                     item.SendDefaultPii = true;
                     item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
                     // Breadcrumbs at Information and above are kept, up to 300, and attached to
