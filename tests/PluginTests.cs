@@ -61,10 +61,11 @@ namespace Tests
                 logger.Error("error {Code}", 2);
                 logger.Information("info {Code}", 3);
                 logger.Warning("warning {Code}", 4);
+                logger.Fatal(failure, "fatal {Code}", 5);
             }
 
             Assert.Equal(
-                new[] { ("Error", "error 1", failure), ("Error", "error 2", null), ("Info", "info 3", null), ("Warn", "warning 4", (Exception)null) },
+                new[] { ("Error", "error 1", failure), ("Error", "error 2", null), ("Info", "info 3", null), ("Warn", "warning 4", (Exception)null), ("Error", "fatal 5", failure) },
                 _hostLog.ToArray());
         }
 

@@ -20,13 +20,13 @@ namespace Plugin.Extension.LogEventSinks
             // provider.
             var message = logEvent.RenderMessage(_formatProvider);
 
-            // Only Error-level events pass their exception through; exceptions on other levels are
-            // dropped.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            // Only Error- and Fatal-level events pass their exception through; exceptions on other
+            // levels are dropped.
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 PluginContext.Log.Error(message, logEvent.Exception);
             }
-            else if (logEvent.Level == LogEventLevel.Error)
+            else if (logEvent.Level >= LogEventLevel.Error)
             {
                 PluginContext.Log.Error(message);
             }
