@@ -56,9 +56,9 @@ namespace Plugin
                 // Warning level is used on purpose: the Sentry sink only sends events at Warning
                 // or above, so these startup records reach Sentry.
                 Log.Warning("Start project:{ProjectName}, version:{ReleaseVersion}, env:{ReleaseType}", 
-                    "iiko-ixtano",
-                    "0.5.21",
-                    "dev");
+                    Consts.ProjectName,
+                    Consts.ReleaseVersion,
+                    Consts.ReleaseType);
 
                 // Any of these host calls can throw; the shared catch below then drops the whole
                 // device report but leaves the plugin running.
@@ -108,10 +108,10 @@ namespace Plugin
         private static void InitializeLogger()
         {
             Log.Logger = new LoggerConfiguration()
-                .Enrich.WithProperty("ProjectName", "iiko-ixtano")
-                .Enrich.WithProperty("SourceName", "plugin")
-                .Enrich.WithProperty("ReleaseVersion", "0.5.21")
-                .Enrich.WithProperty("ReleaseType", "dev")
+                .Enrich.WithProperty("ProjectName", Consts.ProjectName)
+                .Enrich.WithProperty("SourceName", Consts.SourceName)
+                .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
+                .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
                 .WriteTo.Sentry(item =>
                 {
                     item.Dsn = Consts.SentryDsn;
@@ -122,10 +122,10 @@ namespace Plugin
                     item.MaxBreadcrumbs = 300;
 
                     // Debug, Release, Dev, Prod, and Any other.
-                    item.Environment = "dev";
+                    item.Environment = Consts.ReleaseType;
 
                     // Application version reporting.
-                    item.Release = "0.5.21";
+                    item.Release = Consts.ReleaseVersion;
 
                     // Set the minimum breadcrumb severity level to capture - defaults to Information
                     item.MinimumBreadcrumbLevel = LogEventLevel.Information;
@@ -135,10 +135,10 @@ namespace Plugin
 
                     // Set some other common/static tags that get sent to sentry when
                     // logging a message or error.
-                    item.DefaultTags.Add("ProjectName", "iiko-ixtano");
-                    item.DefaultTags.Add("SourceName", "plugin");
-                    item.DefaultTags.Add("ReleaseVersion", "0.5.21");
-                    item.DefaultTags.Add("ReleaseType", "dev");
+                    item.DefaultTags.Add("ProjectName", Consts.ProjectName);
+                    item.DefaultTags.Add("SourceName", Consts.SourceName);
+                    item.DefaultTags.Add("ReleaseVersion", Consts.ReleaseVersion);
+                    item.DefaultTags.Add("ReleaseType", Consts.ReleaseType);
                     // Device tags are read from the host while the logger is being built, so a
                     // failure here aborts logger setup and the constructor catch is the only place
                     // it is reported.
